@@ -1,0 +1,4 @@
+namespace ASM970.monitor.ImageWindow
+{
+    public delegate void FaceTrackCancelDelegate();
+}
