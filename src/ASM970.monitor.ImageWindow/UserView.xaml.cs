@@ -9,15 +9,9 @@ using ASM970.Lib.RemoteTransObject;
 using ASM970.Lib.RegistryAccess;
 using ASM970.Lib.WriteLog;
 using ASM970.Lib.Common;
-using ASM970.ClsMsgACore;
-using ASM970.semimsg;
 using ASM970.Lib.ipropsapi;
-using ASM970.Lib.OsdInfo;
 
-using ASM970.monitor.Common;
 
-using ASM970.Lib.IO;
-using ASM970.Lib.FaceDetectionAPI;
 using ASM970.monitor.WriteLog;
 
 namespace ASM970.monitor.ImageWindow
@@ -953,6 +947,7 @@ namespace ASM970.monitor.ImageWindow
         }
 
         #region Layout
+        private bool _contentLoaded;
 
         /// <summary>
         /// InitializeComponent

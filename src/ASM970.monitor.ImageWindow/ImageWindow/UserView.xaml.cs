@@ -201,6 +201,9 @@ namespace ASM970.monitor.ImageWindow
         #endregion
 
         #region Wrapped EV events
+        private EventHandler<EventArgs> ae, ag, ah, aj, ak, al;
+        private EventHandler<PlayControlArgs> af;
+        private EventHandler<EventArgsString> ai;
         public event EventHandler<EventArgs> evPlayLive
         {
             add { ae += value; }

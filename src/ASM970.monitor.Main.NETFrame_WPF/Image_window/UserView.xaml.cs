@@ -43,16 +43,16 @@ namespace ASM970.monitor.ImageWindow
                     if (!string.IsNullOrEmpty(fileName))
                     {
                         if (getPlayIconState == (int)IconState.MultiPlay
-                            && pSaveImageMultiLiveMonitor != null)
+                            && ai != null)
                         {//MultiLiveMonitor
 
                             this.ASR500MulitLiveMonitorInfoRegisterd = false;
-                            if (OnMultiLiveMonitorInfoRegist != null)
-                                this.OnMultiLiveMonitorInfoRegist(this, new EventArgs());
+                            if (ak != null)
+                                this.ak(this, new EventArgs());
 
                             if (this.ASR500MulitLiveMonitorInfoRegisterd)
                             {
-                                this.pSaveImageMultiLiveMonitor(this, new EventArgsString(fileName));
+                                this.ai(this, new EventArgsString(fileName));
                                 ret = ERROR_SUCCESS;
                             }
                             else
@@ -100,16 +100,16 @@ namespace ASM970.monitor.ImageWindow
                     if (!string.IsNullOrEmpty(fileName))
                     {
                         if (getPlayIconState == (int)IconState.MultiPlay
-                            && pSaveImageMultiLiveMonitor != null)
+                            && ai != null)
                         {//MultiLiveMonitor
 
                             this.ASR500MulitLiveMonitorInfoRegisterd = false;
-                            if (OnMultiLiveMonitorInfoRegist != null)
-                                this.OnMultiLiveMonitorInfoRegist(this, new EventArgs());
+                            if (ak != null)
+                                this.ak(this, new EventArgs());
 
                             if (this.ASR500MulitLiveMonitorInfoRegisterd)
                             {
-                                this.pSaveImageMultiLiveMonitor(this, new EventArgsString(fileName));
+                                this.ai(this, new EventArgsString(fileName));
                                 ret = ERROR_SUCCESS;
                             }
                             else
@@ -682,8 +682,8 @@ namespace ASM970.monitor.ImageWindow
         /// <param name="e"></param>
         private void Button_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (OnClickImage != null)
-                this.OnClickImage(this, e);
+            if (MyDummyButtonClicked != null)
+                this.MyDummyButtonClicked(this, e);
         }
         /// <summary>
         /// ݒԁAXP̐ݒXgA[WEC̐ݒE[UID폜(clearCHnoget)

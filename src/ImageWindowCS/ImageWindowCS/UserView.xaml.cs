@@ -38,9 +38,7 @@ namespace ASM970.monitor.ImageWindow
 {
     #region delegate
     public delegate void OnPlayStatus(object sender, string e);
-    public delegate void UCSetFaceImageCallDelegate(object sender, string e);
     public delegate void FaceUserController(bool bEnabled);
-    public delegate void MyRecvHandler(object sender, OnRecvArgs e);
     #endregion
 
     public partial class UserView : System.Windows.Controls.UserControl, IDisposable
@@ -49,6 +47,7 @@ namespace ASM970.monitor.ImageWindow
         private const int TIMER_INTERVAL = 1000;
 
         public const int DeviceType_ASR500 = 500;
+        private const int ERROR_SUCCESS = 0;
 
         private const int TIMER_RESOLVEHOST_VAL = 5000;
         private const int MIN_SELECT_FRAME_NUMBER = 1;
@@ -185,6 +184,7 @@ namespace ASM970.monitor.ImageWindow
         public event CallBAckUserViewDragZoom MyDragZoom;
 
         public event MyPopupMenuHandler MyPopupMenu;
+        public event RunWorkerCompletedEventHandler BgwCompleted;
         public event CallBackUserViewImageRefresh MyUserViewImageRefresh;	
         #endregion
 
@@ -348,15 +348,6 @@ namespace ASM970.monitor.ImageWindow
         #endregion
         #region Installation method type
         #region Enum
-        /// <summary>
-        /// Installation method
-        /// </summary>
-        public enum InstallationMethodType
-        {
-            Normal = 0,    // Normal
-            CeilingMount = 1, // Ceiling Mount
-            WallMount = 4, // Wall Mount
-        }
         #endregion
         #region Property
         /// <summary>

@@ -334,9 +334,9 @@ namespace ASM970.monitor.ImageWindow
 
                 int nStatus = GetPlayStatus;
                 // 再生ボタンのイベントハンドラ
-                if (DelEventHandRPlay != null)
+                if (MyPlayStatusConfirm != null)
                 {
-                    DelEventHandRPlay(this, nStatus);
+                    MyPlayStatusConfirm(this, nStatus);
                 }
             }
         }
@@ -690,9 +690,9 @@ namespace ASM970.monitor.ImageWindow
 
                 FaceThumbnailListShow();
 
-                if (CompletedFaceDetecting != null)
+                if (FaceTrackingEndEvent != null)
                 {
-                    CompletedFaceDetecting(null, null);
+                    FaceTrackingEndEvent(null, null);
                 }
             }
             sw.Stop();   //ストップウォッチを止める

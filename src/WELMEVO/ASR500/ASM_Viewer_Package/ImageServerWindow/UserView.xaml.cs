@@ -17,9 +17,7 @@ using ASM970.monitor.ImageWindow.Properties;
 using ASM970.monitor.WriteLog;
 using ASM970.Lib.XML;
 using System.Windows.Threading;
-using ASM970.Lib.Registry;
 using ASM970.Lib.ResolveHost;
-using ASM970.Lib.XMLAll;
 using ASM970.Lib.RemoteTransObject;
 using Microsoft.Win32;
 using System.Drawing;
@@ -38,12 +36,9 @@ using ASM970.Lib.Common;
 using ASM970.Lib.ipropsapi;
 using ASM970.Lib.XML;
 using System.Linq;
-using ASM970.Lib.Registry;
 using System.Diagnostics;
 using ASM970.Lib.EvApi;
 using System.Security.Cryptography;
-using Lib_FaceDetection;
-using ASM970.Lib.XMLAll;
 using ASM970.Lib.RemoteTransObject;
 using System.Windows.Forms;
 using Label = System.Windows.Controls.Label;
@@ -53,7 +48,6 @@ using Clipboard = System.Windows.Forms.Clipboard;
 using Control = System.Windows.Forms.Control;
 using Cursor = System.Windows.Forms.Cursor;
 using ToolTip = System.Windows.Controls.ToolTip;
-using MappingMode = System.Windows.Media.MappingMode;
 using Color = System.Windows.Media.Color;
 using Point = System.Windows.Point;
 using MessageBox = System.Windows.MessageBox;
@@ -65,7 +59,6 @@ using MessageBoxImage = System.Windows.MessageBoxImage;
 using MessageBoxResult = System.Windows.MessageBoxResult;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
 using Screen = System.Windows.Forms.Screen;
-using ToolTipIcon = ASM970.Lib.ResolveHost.ToolTipIcon;
 using Brushes = System.Windows.Media.Brushes;
 using LogLevel = ASM970.Lib.WriteLog.LogLevel;
 
@@ -353,9 +346,9 @@ namespace ASM970.monitor.ImageWindow
 
         private bool m_frmTlw_UCSetFaceImageCall(byte[] imageSource, int opeNo)
         {
-            if (OnSetFaceImageCall != null)
+            if (FaceThumbOperateEventHandler != null)
             {
-                OnSetFaceImageCall(imageSource, opeNo);
+                FaceThumbOperateEventHandler(imageSource, opeNo);
             }
 
             return true;
@@ -376,9 +369,9 @@ namespace ASM970.monitor.ImageWindow
             aEventObj.ErrorNotice.ErrorMes = errorDescription;	    //エラーメッセージ..後に取得するように
             aEventObj.ErrorNotice.ErrorCodeFull = errorCodeFull;	//エラーコード(フル)
             //イベント通知
-            if (this.OnSendError != null)
+            if (this.MyOnError != null)
             {
-                this.OnSendError(this, aEventObj);
+                this.MyOnError(this, aEventObj);
             }
             aEventObj = null;
         }
@@ -529,9 +522,9 @@ namespace ASM970.monitor.ImageWindow
                 "[EVENT][UserView]ViewNum:" + this.viewNum + " psapi_OnPlayStatus" +
                 " Status:[" + data.status + "]",
                 LogLevel.DEBUG);
-            if (OnSendPlayStatus != null)
+            if (MyUserViewPlayStatus != null)
             {
-                OnSendPlayStatus(this, data);
+                MyUserViewPlayStatus(this, data);
             }
 
             data = null;
@@ -720,9 +713,9 @@ namespace ASM970.monitor.ImageWindow
 
                         if (isVisible)
                         {
-                            if (OnSendRecordStatus != null)
+                            if (MyUserRecordStates != null)
                             {
-                                OnSendRecordStatus(this, data);
+                                MyUserRecordStates(this, data);
                             }
                         }
                     }
@@ -737,9 +730,9 @@ namespace ASM970.monitor.ImageWindow
                 else
                 {
                     //時刻なし
-                    if (OnSendRecordStatus != null)
+                    if (MyUserRecordStates != null)
                     {
-                        OnSendRecordStatus(this, data);
+                        MyUserRecordStates(this, data);
                     }
                 }
 
@@ -788,12 +781,12 @@ namespace ASM970.monitor.ImageWindow
             //AVSからのコールならイベント制御しない。2016/10/25
             OnImageRefreshEnable = 0;
 
-            if (UserViewImageRefresh != null)
+            if (MyUserViewImageRefresh != null)
             {
 
                 System.Diagnostics.Trace.WriteLine("[EVENT][UserView]viewNum:" + this.viewNum + " psapi_OnImageRefresh" +
                            " : BeginInvoke call(MyUserViewImageRefresh).");
-                Dispatcher.BeginInvoke(UserViewImageRefresh, this, new NONEArgs());
+                Dispatcher.BeginInvoke(MyUserViewImageRefresh, this, new NONEArgs());
             }
 
         }
@@ -817,16 +810,16 @@ namespace ASM970.monitor.ImageWindow
             {
                 try
                 {
-                    if (OnMouseButtonDown != null)
+                    if (MyUserViewRButtonClicked != null)
                     {
                         OnMouseArgs data = new OnMouseArgs(e.button, e.shift, e.x, e.y);
-                        this.OnMouseButtonDown(this, data);
+                        this.MyUserViewRButtonClicked(this, data);
                         data = null;
                     }
 
                     PopupWindow ptw = new PopupWindow();
-                    string sX = Cursor.Position.X.ToString();
-                    string sY = Cursor.Position.Y.ToString();
+                    string sX = System.Windows.Forms.Cursor.Position.X.ToString();
+                    string sY = System.Windows.Forms.Cursor.Position.Y.ToString();
 
                     //アクションチェック
                     System.Drawing.Rectangle sc = Screen.PrimaryScreen.Bounds;
@@ -865,7 +858,7 @@ namespace ASM970.monitor.ImageWindow
 
                     if (_isFace == true && viewNum == 0 && DeviceType != DeviceType_ASR500)
                     {
-                        this.m_posFaceSelect = this.windowsFormsHost1.Child.PointToClient(Cursor.Position);
+                        this.m_posFaceSelect = this.windowsFormsHost1.Child.PointToClient(System.Windows.Forms.Cursor.Position);
                         ptw.setFaceVisibility(GetSelectedFaceInfo());
                         ptw.setIntelliViewVisibility(true);
                         ptw.setFaceFilterVisibility(GetSelectedFaceInfo());

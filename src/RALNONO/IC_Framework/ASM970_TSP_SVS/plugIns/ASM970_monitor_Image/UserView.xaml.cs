@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Threading;
-using ASM970.Lib.CmnCtrl.StatusCodeTable;
 using ASM970.Lib.ipropsapi;
 using ASM970.Lib.RemoteTransObject;
 using ASM970.Lib.WriteLog;
@@ -13,17 +12,12 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Interop;
 using System.ComponentModel;
-using ASM970.Lib.RemoteTransObject.DecideAlarm;
-using ASM970.Lib.CmnCtrl.Registry;
 using ASM970.monitor.InformationBar;
 using ASM970.monitor.WriteLog;
 using ASM970.Lib.EvApi;
 using System.Threading;
 using System.Linq.Expressions;
-using ASM970.Lib.CmnCtrl;
-using ASM970.Lib.Common.ClsBitmap;
 using ASM970.Lib.XML;
-using ASM970.Lib.FaceDetection;
 
 namespace ASM970.monitor.ImageWindow
 {
@@ -620,10 +614,10 @@ namespace ASM970.monitor.ImageWindow
         /// <param name="e"></param>
         private void UserView_DblClick(object sender, OnMouseArgs e)
         {
-            if (MDblClick != null)
+            if (MyUserDblClicked != null)
             {
                 isDoubleClick = true;
-                MDblClick(this, e);
+                MyUserDblClicked(this, e);
             }
         }
 
@@ -669,9 +663,9 @@ namespace ASM970.monitor.ImageWindow
                 System.Windows.Point allpoint = windowsFormsHost1.PointFromScreen(point);
                 if ((0 < allpoint.X) && (allpoint.X < windowsFormsHost1.ActualWidth) && (0 < allpoint.Y) && (allpoint.Y < (windowsFormsHost1.ActualHeight)))
                 {
-                    if (MWheel != null)
+                    if (MyUserViewMouseWheel != null)
                     {
-                        MWheel(this, e);
+                        MyUserViewMouseWheel(this, e);
                     }
                 }
             }

@@ -241,9 +241,9 @@ namespace ASM970.monitor.ImageWindow
                     {
                         if (!Box1IsVisible)
                         {
-                            if (mouseDown != null)
+                            if (MyUserViewClicked != null)
                             {
-                                mouseDown(this, eTemp);
+                                MyUserViewClicked(this, eTemp);
                             }
                         }
                         else
@@ -255,9 +255,9 @@ namespace ASM970.monitor.ImageWindow
                             }
 
                             ClsDragZoom DragZoomPosition = opeGetPositoion(eTemp);
-                            if (dragZoomEvent != null)
+                            if (MyDragZoom != null)
                             {
-                                dragZoomEvent(this, DragZoomPosition);
+                                MyDragZoom(this, DragZoomPosition);
                             }
                         }
                     }
