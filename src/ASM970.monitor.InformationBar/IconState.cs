@@ -1,0 +1,11 @@
+namespace ASM970.monitor.InformationBar
+{
+    /// <summary>
+    /// Icon state
+    /// </summary>
+    public enum IconState
+    {
+        /// <summary>Multi play</summary>
+        MultiPlay = 0,
+    }
+}
