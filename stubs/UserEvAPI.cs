@@ -8,11 +8,11 @@ using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
-using ASM970.Lib.ipropsapi;  // MouseCodes
+using ASM970.Lib.ipropsapi;  // StandInPictureControl, MouseCodes
 
 namespace ASM970.Lib.EvApi
 {
-    public class UserEvAPI : UserControl
+    public class UserEvAPI : StandInPictureControl
     {
         private const int ErrorNotOpen = -1;
         private const int ErrorParameter = -2;
@@ -21,15 +21,8 @@ namespace ASM970.Lib.EvApi
 
         private bool opened;
         private bool live;
-        private bool imageCleared = true;
         private uint cameraIndex;
         private string frameTime = string.Empty;
-
-        public UserEvAPI()
-        {
-            DoubleBuffered = true;
-            ResizeRedraw = true;
-        }
 
         public class MonitorInfo
         {
@@ -290,52 +283,13 @@ namespace ASM970.Lib.EvApi
         // Writes the picture as a bitmap for a ".bmp" name, else as JPEG.
         public int SaveImage(string path)
         {
-            if (string.IsNullOrEmpty(path) || ClientSize.Width <= 0 || ClientSize.Height <= 0)
-            {
-                return ErrorParameter;
-            }
-            using (var bitmap = new Bitmap(ClientSize.Width, ClientSize.Height))
-            {
-                using (Graphics g = Graphics.FromImage(bitmap))
-                {
-                    DrawPicture(g);
-                }
-                ImageFormat format = string.Equals(Path.GetExtension(path), ".bmp", StringComparison.OrdinalIgnoreCase) ? ImageFormat.Bmp : ImageFormat.Jpeg;
-                try
-                {
-                    bitmap.Save(path, format);
-                }
-                // An unwritable path: ExternalException on .NET, a plain Exception from Mono's GDI+.
-                catch (Exception)
-                {
-                    return ErrorParameter;
-                }
-            }
-            return 0;
+            ImageFormat format = string.Equals(Path.GetExtension(path), ".bmp", StringComparison.OrdinalIgnoreCase) ? ImageFormat.Bmp : ImageFormat.Jpeg;
+            return SavePicture(ClientSize.Width, ClientSize.Height, path, format) ? 0 : ErrorParameter;
         }
 
-        private void DrawPicture(Graphics g)
+        protected override string PictureText
         {
-            g.Clear(Color.FromArgb(24, 24, 24));
-            if (!imageCleared)
-            {
-                g.DrawString(IPAddr + "  camera " + cameraIndex + "  " + FrameTime, Font, Brushes.White, 4, 4);
-            }
-        }
-
-        protected override void OnPaint(PaintEventArgs e)
-        {
-            DrawPicture(e.Graphics);
-            base.OnPaint(e);
-        }
-
-        // The play calls may come from any thread.
-        private void RepaintPicture()
-        {
-            if (IsHandleCreated)
-            {
-                BeginInvoke(new Action(Invalidate));
-            }
+            get { return IPAddr + "  camera " + cameraIndex + "  " + FrameTime; }
         }
 
         #endregion

@@ -11,7 +11,7 @@ using System.Windows.Forms;
 
 namespace ASM970.Lib.ipropsapi
 {
-    public class UserPsapi : UserControl
+    public class UserPsapi : StandInPictureControl
     {
         private const string FrameTimeFormat = "yyyy/MM/dd HH:mm:ss:fff";
         private const int ImageW = 640;
@@ -21,7 +21,6 @@ namespace ASM970.Lib.ipropsapi
 
         private int channel;
         private bool live;
-        private bool imageCleared = true;
         private string frameTime = string.Empty;
         private readonly Dictionary<int, string> titles = new Dictionary<int, string>();
         private readonly Dictionary<int, int[]> boxes = new Dictionary<int, int[]>();
@@ -31,8 +30,6 @@ namespace ASM970.Lib.ipropsapi
 
         public UserPsapi()
         {
-            DoubleBuffered = true;
-            ResizeRedraw = true;
             for (int id = 1; id <= 4; id++)
             {
                 fcropPos[id] = new[] { ImageW / 2, ImageH / 2, ImageW, ImageH };
@@ -481,19 +478,10 @@ namespace ASM970.Lib.ipropsapi
 
         #region Picture
 
-        // Null when the control has no area to draw.
+        // The decoded picture, at the stream's resolution.
         public Bitmap getBitmapImage()
         {
-            if (ClientSize.Width <= 0 || ClientSize.Height <= 0)
-            {
-                return null;
-            }
-            var bitmap = new Bitmap(ClientSize.Width, ClientSize.Height);
-            using (Graphics g = Graphics.FromImage(bitmap))
-            {
-                DrawPicture(g);
-            }
-            return bitmap;
+            return DrawBitmap(ImageResolutionWidth, ImageResolutionHeight);
         }
 
         public int SaveJpegImage(string path)
@@ -508,51 +496,12 @@ namespace ASM970.Lib.ipropsapi
 
         private int SaveImage(string path, ImageFormat format)
         {
-            if (string.IsNullOrEmpty(path))
-            {
-                return (int)API_ERROR.API_ERROR_ParameterInvalid;
-            }
-            using (Bitmap bitmap = getBitmapImage())
-            {
-                if (bitmap == null)
-                {
-                    return (int)API_ERROR.API_ERROR_ParameterInvalid;
-                }
-                try
-                {
-                    bitmap.Save(path, format);
-                }
-                // An unwritable path: ExternalException on .NET, a plain Exception from Mono's GDI+.
-                catch (Exception)
-                {
-                    return (int)API_ERROR.API_ERROR_ParameterInvalid;
-                }
-            }
-            return 0;
+            return SavePicture(ImageResolutionWidth, ImageResolutionHeight, path, format) ? 0 : (int)API_ERROR.API_ERROR_ParameterInvalid;
         }
 
-        private void DrawPicture(Graphics g)
+        protected override string PictureText
         {
-            g.Clear(Color.FromArgb(24, 24, 24));
-            if (!imageCleared)
-            {
-                g.DrawString(IPAddr + "  ch" + channel + "  " + GetFrameTime, Font, Brushes.White, 4, 4);
-            }
-        }
-
-        protected override void OnPaint(PaintEventArgs e)
-        {
-            DrawPicture(e.Graphics);
-            base.OnPaint(e);
-        }
-
-        // The play calls may come from any thread.
-        private void RepaintPicture()
-        {
-            if (IsHandleCreated)
-            {
-                BeginInvoke(new Action(Invalidate));
-            }
+            get { return IPAddr + "  ch" + channel + "  " + GetFrameTime; }
         }
 
         #endregion
@@ -607,30 +556,5 @@ namespace ASM970.Lib.ipropsapi
         }
 
         #endregion
-    }
-
-    // Button and shift codes of the viewer controls' mouse events: 1 left, 2 right, 4 middle; 1 Shift, 2 Ctrl, 4 Alt.
-    internal static class MouseCodes
-    {
-        internal static short Button(MouseButtons button)
-        {
-            switch (button)
-            {
-                case MouseButtons.Left:
-                    return 1;
-                case MouseButtons.Right:
-                    return 2;
-                case MouseButtons.Middle:
-                    return 4;
-                default:
-                    return 0;
-            }
-        }
-
-        internal static short Shift()
-        {
-            Keys keys = Control.ModifierKeys;
-            return (short)(((keys & Keys.Shift) != 0 ? 1 : 0) | ((keys & Keys.Control) != 0 ? 2 : 0) | ((keys & Keys.Alt) != 0 ? 4 : 0));
-        }
     }
 }
