@@ -6,10 +6,10 @@ namespace ASM970.monitor.InformationBar
     public enum PlayIconState
     {
         /// <summary>Playing</summary>
-        START,
+        START = 1,
         /// <summary>Stopped</summary>
-        STOP,
+        STOP = 6,
         /// <summary>Paused</summary>
-        PAUSE,
+        PAUSE = 7,
     }
 }
