@@ -961,8 +961,8 @@ namespace ASM970.monitor.ImageWindow
             this.UsrView = this;
             this.UsrView.SizeChanged += new System.Windows.SizeChangedEventHandler(this.UsrView_SizeChanged);
 
-            this.viewBorder = new Border();
-            this.AlarmBorder = new Border();
+            this.viewBorder = new Border() { BorderThickness = new Thickness(2) };
+            this.AlarmBorder = new Border() { BorderThickness = new Thickness(2) };
             this.Dummy_Button = new Button();
             this.Dummy_Button.Click += new System.Windows.RoutedEventHandler(this.Button_Click);
             this.InformationBar = new Grid();
@@ -977,6 +977,7 @@ namespace ASM970.monitor.ImageWindow
 
             Grid.SetRowSpan(this.AlarmBorder, 2);
             layoutRoot.Children.Add(this.AlarmBorder);
+            Grid.SetRowSpan(this.Dummy_Button, 2);
             layoutRoot.Children.Add(this.Dummy_Button);
 
             this.InformationBar.Children.Add(this.UsrViewTitle);
