@@ -86,10 +86,10 @@ namespace ASM970.Lib.EvApi
 
         #region State read back
 
-        // Live shows the current moment; playback shows the time it was sent to.
+        // Live shows the current moment in UTC; playback shows the time it was sent to.
         public string FrameTime
         {
-            get { return live ? DateTime.Now.ToString(FrameTimeFormat, CultureInfo.InvariantCulture) : frameTime; }
+            get { return live ? DateTime.UtcNow.ToString(FrameTimeFormat, CultureInfo.InvariantCulture) : frameTime; }
         }
 
         public int Speed { get; private set; }
@@ -136,10 +136,7 @@ namespace ASM970.Lib.EvApi
         public event EventHandler<MouseArgs> evMouseDblclick;
         public event EventHandler<ErrorArgs> evError;
         public event EventHandler<PSAPIPlayStatusArgs> evPSAPIPlayStatus;
-        // No recordings exist here, so no record status ever comes.
-#pragma warning disable CS0067
         public event EventHandler<RecordStatus> evRecordStatus;
-#pragma warning restore CS0067
 
         #endregion
 
@@ -201,6 +198,7 @@ namespace ASM970.Lib.EvApi
                 return ErrorParameter;
             }
             cameraIndex = index;
+            RaiseRecordStatus();
             return SetPlay(PlayForward, 1);
         }
 
@@ -219,7 +217,12 @@ namespace ASM970.Lib.EvApi
             {
                 return ErrorNotOpen;
             }
-            return SetFrameTime(time) ? 0 : ErrorParameter;
+            if (!SetFrameTime(time))
+            {
+                return ErrorParameter;
+            }
+            RaiseRecordStatus();
+            return 0;
         }
 
         public int MultiSyncPause()
@@ -243,9 +246,10 @@ namespace ASM970.Lib.EvApi
             return 0;
         }
 
+        // While live, the next frame brings the picture back.
         public void ClearImage()
         {
-            imageCleared = true;
+            imageCleared = !live;
             RepaintPicture();
         }
 
@@ -276,6 +280,15 @@ namespace ASM970.Lib.EvApi
             return true;
         }
 
+        // Playback of any time is a recording of type 1 with no next recording.
+        private void RaiseRecordStatus()
+        {
+            if (RecordStatusEnable == 1)
+            {
+                evRecordStatus?.Invoke(this, new RecordStatus { RecType = 1, RecTime = frameTime.Substring(0, "yyyy/MM/dd HH:mm:ss".Length) });
+            }
+        }
+
         #endregion
 
         #region Picture
@@ -298,11 +311,11 @@ namespace ASM970.Lib.EvApi
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
+            base.OnMouseDown(e);
             if (MouseDownEnable == 1)
             {
                 evMouseDown?.Invoke(this, new MouseArgs(MouseCodes.Button(e.Button), MouseCodes.Shift(), 0, e.X, e.Y));
             }
-            base.OnMouseDown(e);
         }
 
         protected override void OnMouseUp(MouseEventArgs e)

@@ -93,10 +93,10 @@ namespace ASM970.Lib.ipropsapi
 
         #region State read back
 
-        // Live shows the current moment; playback shows the time it was sent to.
+        // Live shows the current moment, in UTC but for DeviceType 0 (local); playback shows the time it was sent to.
         public string GetFrameTime
         {
-            get { return live ? DateTime.Now.ToString(FrameTimeFormat, CultureInfo.InvariantCulture) : frameTime; }
+            get { return live ? (DeviceType == 0 ? DateTime.Now : DateTime.UtcNow).ToString(FrameTimeFormat, CultureInfo.InvariantCulture) : frameTime; }
         }
 
         public int GetPlayStatus { get; private set; }
@@ -175,10 +175,7 @@ namespace ASM970.Lib.ipropsapi
 
         public event EventHandler<OnErrorArgs> OnError;
         public event EventHandler<OnStatusArgs> OnPlayStatus;
-        // No recordings exist here, so no record status ever comes.
-#pragma warning disable CS0067
         public event EventHandler<OnRecordStatusArg> OnRecordStatus;
-#pragma warning restore CS0067
         public event EventHandler<NONEArgs> OnImageRefresh;
         public event EventHandler<OnMouseArgs> DblClick;
         public new event EventHandler<OnMouseArgs> MouseUp;
@@ -233,11 +230,13 @@ namespace ASM970.Lib.ipropsapi
 
         #region Play
 
+        // Opens at IPAddr first when not open, as the camera control connects by itself.
         public int PlayLive(int ch, int mode)
         {
-            if (!IsOpen)
+            int ret = IsOpen ? 0 : Open();
+            if (ret < 0)
             {
-                return (int)API_ERROR.API_ERROR_Not_Open;
+                return ret;
             }
             channel = ch;
             live = true;
@@ -255,6 +254,7 @@ namespace ASM970.Lib.ipropsapi
                 return (int)API_ERROR.API_ERROR_ParameterInvalid;
             }
             channel = ch;
+            RaiseRecordStatus();
             return SetPlay((int)PlayStatus.PLAY_STATUS_FORWARD, 1);
         }
 
@@ -273,7 +273,12 @@ namespace ASM970.Lib.ipropsapi
             {
                 return (int)API_ERROR.API_ERROR_Not_Open;
             }
-            return SetFrameTime(time) ? 0 : (int)API_ERROR.API_ERROR_ParameterInvalid;
+            if (!SetFrameTime(time))
+            {
+                return (int)API_ERROR.API_ERROR_ParameterInvalid;
+            }
+            RaiseRecordStatus();
+            return 0;
         }
 
         public int MultiSyncPause()
@@ -291,9 +296,10 @@ namespace ASM970.Lib.ipropsapi
             return PlayControlByTime(time, isDst, 0);
         }
 
+        // While live, the next frame brings the picture back.
         public void ClearImage()
         {
-            imageCleared = true;
+            imageCleared = !live;
             RepaintPicture();
         }
 
@@ -326,6 +332,15 @@ namespace ASM970.Lib.ipropsapi
             frameTime = t.ToString(FrameTimeFormat, CultureInfo.InvariantCulture);
             RepaintPicture();
             return true;
+        }
+
+        // Playback of any time is a recording of type 1 with no next recording.
+        private void RaiseRecordStatus()
+        {
+            if (OnRecordStatusEnable == 1)
+            {
+                OnRecordStatus?.Invoke(this, new OnRecordStatusArg(1, frameTime.Substring(0, "yyyy/MM/dd HH:mm:ss".Length), 0, null, 0));
+            }
         }
 
         #endregion
@@ -510,11 +525,11 @@ namespace ASM970.Lib.ipropsapi
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
+            base.OnMouseDown(e);
             if (MouseDownEnable == 1)
             {
                 MouseDown?.Invoke(this, new OnMouseArgs(MouseCodes.Button(e.Button), MouseCodes.Shift(), e.X, e.Y));
             }
-            base.OnMouseDown(e);
         }
 
         protected override void OnMouseUp(MouseEventArgs e)
