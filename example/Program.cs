@@ -62,6 +62,7 @@ namespace ASM970.monitor.ImageWindow.Example
         static int View(string host)
         {
             UserView view = new UserView(1);
+            view.m_CaltureName = System.Globalization.CultureInfo.CurrentCulture.Name;
             view.setPSAPIInstance();
             view.setPSAPI(new ClsPSAPISetting { IPAddress = host, PortNo = 80, USRName = "", PassWD = "", CHNo = 1, DeviceType = 2 });
             Console.WriteLine("Open: " + view.Open());
