@@ -1,20 +1,58 @@
 // Shared by the stand-ins of the two viewer controls (UserPsapi, UserEvAPI): their picture, which is the control's
-// own surface (a dark background with a line of text), and the codes of their mouse events.
+// own surface (a dark background with a line of text), its frame time, and the codes of their mouse events.
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.Windows.Forms;
 
 namespace ASM970.Lib.ipropsapi
 {
     public abstract class StandInPictureControl : UserControl
     {
+        private const string FrameTimeFormat = "yyyy/MM/dd HH:mm:ss:fff";
+
         protected bool imageCleared = true;
+        protected bool live;
+        private string frameTime = string.Empty;
 
         protected StandInPictureControl()
         {
             DoubleBuffered = true;
             ResizeRedraw = true;
+        }
+
+        // Live shows the current moment (liveNow); playback shows the time it was sent to.
+        protected string ShownFrameTime(DateTime liveNow)
+        {
+            return live ? liveNow.ToString(FrameTimeFormat, CultureInfo.InvariantCulture) : frameTime;
+        }
+
+        // The played time to the second, as a record status carries it.
+        protected string PlayedTime
+        {
+            get { return frameTime.Substring(0, "yyyy/MM/dd HH:mm:ss".Length); }
+        }
+
+        // Times come as "yyyy/MM/dd HH:mm:ss", or with 'U' in place of the space.
+        protected bool SetFrameTime(string time)
+        {
+            DateTime t;
+            if (time == null || !DateTime.TryParse(time.Replace('U', ' '), CultureInfo.InvariantCulture, DateTimeStyles.None, out t))
+            {
+                return false;
+            }
+            live = false;
+            frameTime = t.ToString(FrameTimeFormat, CultureInfo.InvariantCulture);
+            RepaintPicture();
+            return true;
+        }
+
+        // While live, the next frame brings the picture back.
+        public void ClearImage()
+        {
+            imageCleared = !live;
+            RepaintPicture();
         }
 
         // The line shown on the picture while it is not cleared.

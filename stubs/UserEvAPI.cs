@@ -5,7 +5,6 @@
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
-using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using ASM970.Lib.ipropsapi;  // StandInPictureControl, MouseCodes
@@ -17,12 +16,9 @@ namespace ASM970.Lib.EvApi
         private const int ErrorNotOpen = -1;
         private const int ErrorParameter = -2;
         private const int PlayForward = 1;
-        private const string FrameTimeFormat = "yyyy/MM/dd HH:mm:ss:fff";
 
         private bool opened;
-        private bool live;
         private uint cameraIndex;
-        private string frameTime = string.Empty;
 
         public class MonitorInfo
         {
@@ -89,7 +85,7 @@ namespace ASM970.Lib.EvApi
         // Live shows the current moment in UTC; playback shows the time it was sent to.
         public string FrameTime
         {
-            get { return live ? DateTime.UtcNow.ToString(FrameTimeFormat, CultureInfo.InvariantCulture) : frameTime; }
+            get { return ShownFrameTime(DateTime.UtcNow); }
         }
 
         public int Speed { get; private set; }
@@ -246,13 +242,6 @@ namespace ASM970.Lib.EvApi
             return 0;
         }
 
-        // While live, the next frame brings the picture back.
-        public void ClearImage()
-        {
-            imageCleared = !live;
-            RepaintPicture();
-        }
-
         private int SetPlay(int status, int speed)
         {
             PSAPIPlayStatus = status;
@@ -266,26 +255,12 @@ namespace ASM970.Lib.EvApi
             return 0;
         }
 
-        // Times come as "yyyy/MM/dd HH:mm:ss", or with 'U' in place of the space.
-        private bool SetFrameTime(string time)
-        {
-            DateTime t;
-            if (time == null || !DateTime.TryParse(time.Replace('U', ' '), CultureInfo.InvariantCulture, DateTimeStyles.None, out t))
-            {
-                return false;
-            }
-            live = false;
-            frameTime = t.ToString(FrameTimeFormat, CultureInfo.InvariantCulture);
-            RepaintPicture();
-            return true;
-        }
-
         // Playback of any time is a recording of type 1 with no next recording.
         private void RaiseRecordStatus()
         {
             if (RecordStatusEnable == 1)
             {
-                evRecordStatus?.Invoke(this, new RecordStatus { RecType = 1, RecTime = frameTime.Substring(0, "yyyy/MM/dd HH:mm:ss".Length) });
+                evRecordStatus?.Invoke(this, new RecordStatus { RecType = 1, RecTime = PlayedTime });
             }
         }
 

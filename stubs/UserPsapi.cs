@@ -6,22 +6,18 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
-using System.Globalization;
 using System.Windows.Forms;
 
 namespace ASM970.Lib.ipropsapi
 {
     public class UserPsapi : StandInPictureControl
     {
-        private const string FrameTimeFormat = "yyyy/MM/dd HH:mm:ss:fff";
         private const int ImageW = 640;
         private const int ImageH = 480;
 
         private static int lastUid = -1;
 
         private int channel;
-        private bool live;
-        private string frameTime = string.Empty;
         private readonly Dictionary<int, string> titles = new Dictionary<int, string>();
         private readonly Dictionary<int, int[]> boxes = new Dictionary<int, int[]>();
         private readonly int[] fcropSize = { ImageW, ImageH, ImageW, ImageH };
@@ -96,7 +92,7 @@ namespace ASM970.Lib.ipropsapi
         // Live shows the current moment, in UTC but for DeviceType 0 (local); playback shows the time it was sent to.
         public string GetFrameTime
         {
-            get { return live ? (DeviceType == 0 ? DateTime.Now : DateTime.UtcNow).ToString(FrameTimeFormat, CultureInfo.InvariantCulture) : frameTime; }
+            get { return ShownFrameTime(DeviceType == 0 ? DateTime.Now : DateTime.UtcNow); }
         }
 
         public int GetPlayStatus { get; private set; }
@@ -296,13 +292,6 @@ namespace ASM970.Lib.ipropsapi
             return PlayControlByTime(time, isDst, 0);
         }
 
-        // While live, the next frame brings the picture back.
-        public void ClearImage()
-        {
-            imageCleared = !live;
-            RepaintPicture();
-        }
-
         private int SetPlay(int status, int speed)
         {
             GetPlayStatus = status;
@@ -320,26 +309,12 @@ namespace ASM970.Lib.ipropsapi
             return 0;
         }
 
-        // Times come as "yyyy/MM/dd HH:mm:ss", or with 'U' in place of the space.
-        private bool SetFrameTime(string time)
-        {
-            DateTime t;
-            if (time == null || !DateTime.TryParse(time.Replace('U', ' '), CultureInfo.InvariantCulture, DateTimeStyles.None, out t))
-            {
-                return false;
-            }
-            live = false;
-            frameTime = t.ToString(FrameTimeFormat, CultureInfo.InvariantCulture);
-            RepaintPicture();
-            return true;
-        }
-
         // Playback of any time is a recording of type 1 with no next recording.
         private void RaiseRecordStatus()
         {
             if (OnRecordStatusEnable == 1)
             {
-                OnRecordStatus?.Invoke(this, new OnRecordStatusArg(1, frameTime.Substring(0, "yyyy/MM/dd HH:mm:ss".Length), 0, null, 0));
+                OnRecordStatus?.Invoke(this, new OnRecordStatusArg(1, PlayedTime, 0, null, 0));
             }
         }
 
