@@ -529,7 +529,7 @@ namespace ASM970.monitor.ImageWindow
                 if (Date.Length >= "yyyy/MM/dd HH:mm:ss:fff".Length)
                 {
                     DateTime retTime = new DateTime();
-                    retTime = DateTime.ParseExact(Date.Substring(0, "yyyy/MM/dd HH:mm:ss:fff".Length), "yyyy/MM/dd HH:mm:ss:fff", null);
+                    retTime = DateTime.ParseExact(Date.Substring(0, "yyyy/MM/dd HH:mm:ss:fff".Length), "yyyy/MM/dd HH:mm:ss:fff", CultureInfo.InvariantCulture);
                     int iTimeOffsetMinutes = 0;
 
                     string[] DateTimeZone = Date.Split(' ');

@@ -295,9 +295,9 @@ namespace ASM970.monitor.ImageWindow
                             if (localTimedate.Contains('U'))
                             {
                                 localTimedate = localTimedate.Replace('U', ' ');
-                                startTime = DateTime.Parse(localTimedate);
+                                startTime = DateTime.Parse(localTimedate, CultureInfo.InvariantCulture);
                                 var local  = startTime.ToLocalTime();
-                                localTimedate = local.ToString("yyyy/MM/dd HH:mm:ss");
+                                localTimedate = local.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture);
                             }
                         }
                         catch (Exception)
