@@ -421,14 +421,14 @@ namespace ASM970.monitor.ImageWindow
 
             screenHeight = screenWidth * (3d / 4d);
 
-            double cX = screenHeight / 2;
-            double cY = screenWidth / 2;
             double r = screenHeight / 2;
+            double cX = screenWidth / 2;
+            double cY = screenHeight / 2;
 
             double dX = pos.X;
             double dY = pos.Y;
 
-            if (Math.Pow(cY - dX, 2) + Math.Pow(r - dY, 2) < Math.Pow(cX, 2))
+            if (Math.Pow(cX - dX, 2) + Math.Pow(cY - dY, 2) < Math.Pow(r, 2))
             {
                 return true;
             }
@@ -502,26 +502,26 @@ namespace ASM970.monitor.ImageWindow
                 {
                     case 1:
                         LabelPosToPos(label1, out Pos1);
-                        xPos = Convert.ToInt32(Pos1.X);
-                        yPos = Convert.ToInt32(Pos1.Y);
+                        xPos = Pos1.X;
+                        yPos = Pos1.Y;
                         ret = 0;
                         break;
                     case 2:
                         LabelPosToPos(label2, out Pos2);
-                        xPos = Convert.ToInt32(Pos2.X);
-                        yPos = Convert.ToInt32(Pos2.Y);
+                        xPos = Pos2.X;
+                        yPos = Pos2.Y;
                         ret = 0;
                         break;
                     case 3:
                         LabelPosToPos(label3, out Pos3);
-                        xPos = Convert.ToInt32(Pos3.X);
-                        yPos = Convert.ToInt32(Pos3.Y);
+                        xPos = Pos3.X;
+                        yPos = Pos3.Y;
                         ret = 0;
                         break;
                     case 4:
                         LabelPosToPos(label4, out Pos4);
-                        xPos = Convert.ToInt32(Pos4.X);
-                        yPos = Convert.ToInt32(Pos4.Y);
+                        xPos = Pos4.X;
+                        yPos = Pos4.Y;
                         ret = 0;
                         break;
 
