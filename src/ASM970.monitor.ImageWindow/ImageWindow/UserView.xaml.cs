@@ -201,18 +201,18 @@ namespace ASM970.monitor.ImageWindow
         #endregion
 
         #region Wrapped EV events
-        private EventHandler<EventArgs> ae, ag, ah, aj, ak, al;
-        private EventHandler<PlayControlArgs> af;
-        private EventHandler<EventArgsString> ai;
+        private EventHandler<EventArgs> _evPlayLive, _evMonitorInfoUpdate, _evGetPicturePosition, _evClearImage, _evCheckMonitorInfoRegisterd, _evMute;
+        private EventHandler<PlayControlArgs> _evPlayControl;
+        private EventHandler<EventArgsString> _evSaveImage;
         public event EventHandler<EventArgs> evPlayLive
         {
-            add { ae += value; }
-            remove { ae -= value; }
+            add { _evPlayLive += value; }
+            remove { _evPlayLive -= value; }
         }
         public event EventHandler<PlayControlArgs> evPlayControl
         {
-            add { af += value; }
-            remove { af -= value; }
+            add { _evPlayControl += value; }
+            remove { _evPlayControl -= value; }
         }
         public IntPtr GetUserControlHandle()
         {
@@ -220,14 +220,14 @@ namespace ASM970.monitor.ImageWindow
         }
         public event EventHandler<EventArgs> evMonitorInfoUpdate
         {
-            add { ag += value; }
-            remove { ag -= value; }
+            add { _evMonitorInfoUpdate += value; }
+            remove { _evMonitorInfoUpdate -= value; }
         }
         private int MonitorInfoUpdate()
         {
-            if (ag != null)
+            if (_evMonitorInfoUpdate != null)
             {
-                ag(this, new EventArgs());
+                _evMonitorInfoUpdate(this, new EventArgs());
             }
             else
             {//send event handler is null
@@ -237,18 +237,18 @@ namespace ASM970.monitor.ImageWindow
         }
         public event EventHandler<EventArgs> evGetPicturePosition
         {
-            add { ah += value; }
-            remove { ah -= value; }
+            add { _evGetPicturePosition += value; }
+            remove { _evGetPicturePosition -= value; }
         }
         public event EventHandler<EventArgsString> evSaveImage
         {
-            add { ai += value; }
-            remove { ai -= value; }
+            add { _evSaveImage += value; }
+            remove { _evSaveImage -= value; }
         }
         public event EventHandler<EventArgs> evClearImage
         {
-            add { aj += value; }
-            remove { aj -= value; }
+            add { _evClearImage += value; }
+            remove { _evClearImage -= value; }
         }
         public void ASR500_OnErrorDirectCall(object sender, ErrorArgs data)
         {
@@ -261,13 +261,13 @@ namespace ASM970.monitor.ImageWindow
         
         public event EventHandler<EventArgs> evCheckMonitorInfoRegisterd
         {
-            add { ak += value; }
-            remove { ak -= value; }
+            add { _evCheckMonitorInfoRegisterd += value; }
+            remove { _evCheckMonitorInfoRegisterd -= value; }
         }
         public event EventHandler<EventArgs> evMute
         {
-            add { al += value; }
-            remove { al -= value; }
+            add { _evMute += value; }
+            remove { _evMute -= value; }
         }
         #endregion
 

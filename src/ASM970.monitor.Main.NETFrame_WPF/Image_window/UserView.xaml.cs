@@ -43,16 +43,16 @@ namespace ASM970.monitor.ImageWindow
                     if (!string.IsNullOrEmpty(fileName))
                     {
                         if (getPlayIconState == (int)IconState.MultiPlay
-                            && ai != null)
+                            && _evSaveImage != null)
                         {//MultiLiveMonitor
 
                             this.ASR500MulitLiveMonitorInfoRegisterd = false;
-                            if (ak != null)
-                                this.ak(this, new EventArgs());
+                            if (_evCheckMonitorInfoRegisterd != null)
+                                this._evCheckMonitorInfoRegisterd(this, new EventArgs());
 
                             if (this.ASR500MulitLiveMonitorInfoRegisterd)
                             {
-                                this.ai(this, new EventArgsString(fileName));
+                                this._evSaveImage(this, new EventArgsString(fileName));
                                 ret = ERROR_SUCCESS;
                             }
                             else
@@ -100,16 +100,16 @@ namespace ASM970.monitor.ImageWindow
                     if (!string.IsNullOrEmpty(fileName))
                     {
                         if (getPlayIconState == (int)IconState.MultiPlay
-                            && ai != null)
+                            && _evSaveImage != null)
                         {//MultiLiveMonitor
 
                             this.ASR500MulitLiveMonitorInfoRegisterd = false;
-                            if (ak != null)
-                                this.ak(this, new EventArgs());
+                            if (_evCheckMonitorInfoRegisterd != null)
+                                this._evCheckMonitorInfoRegisterd(this, new EventArgs());
 
                             if (this.ASR500MulitLiveMonitorInfoRegisterd)
                             {
-                                this.ai(this, new EventArgsString(fileName));
+                                this._evSaveImage(this, new EventArgsString(fileName));
                                 ret = ERROR_SUCCESS;
                             }
                             else

@@ -94,9 +94,9 @@ namespace ASM970.monitor.ImageWindow
                         return -99;
                     }
 
-                    if (ae != null)
+                    if (_evPlayLive != null)
                     {
-                        ae(this, new EventArgs());
+                        _evPlayLive(this, new EventArgs());
                         iRet = 0;
                     }
                     else
@@ -323,9 +323,9 @@ namespace ASM970.monitor.ImageWindow
                 if (windowsFormsHost2.Child != null)
                 {
                     //add 2021.06.08 Time stamp busy状態表示対応
-                    if (getPlayIconState == 0 && af != null)
+                    if (getPlayIconState == 0 && _evPlayControl != null)
                     {
-                        af(this, new PlayControlArgs(CommandB, speed));
+                        _evPlayControl(this, new PlayControlArgs(CommandB, speed));
                         iRet = 0;
                     }
                     else {
@@ -473,16 +473,16 @@ namespace ASM970.monitor.ImageWindow
                 {
                     //add 2021.06.08 Time stamp busy状態表示対応
 
-                    if (getPlayIconState == 0 && aj != null)
+                    if (getPlayIconState == 0 && _evClearImage != null)
                     {
                         ASR500MulitLiveMonitorInfoRegisterd = false;
-                        if (ak != null)
+                        if (_evCheckMonitorInfoRegisterd != null)
                         {
-                            ak(this, new EventArgs());
+                            _evCheckMonitorInfoRegisterd(this, new EventArgs());
                         }
                         if (ASR500MulitLiveMonitorInfoRegisterd)
                         {
-                            aj(this, new EventArgs());
+                            _evClearImage(this, new EventArgs());
                         }
                         else {
                             userEvAPI.ClearImage();
@@ -623,16 +623,16 @@ namespace ASM970.monitor.ImageWindow
                 int iRet = -1;
                 if (DeviceType == DeviceType_ASR500)
                 {
-                    if (getPlayIconState == 0 && ah != null)
+                    if (getPlayIconState == 0 && _evGetPicturePosition != null)
                     {
                         ASR500MulitLiveMonitorInfoRegisterd = false;
-                        if (ak != null)
+                        if (_evCheckMonitorInfoRegisterd != null)
                         {
-                            ak(this, new EventArgs());
+                            _evCheckMonitorInfoRegisterd(this, new EventArgs());
                         }
                         if (ASR500MulitLiveMonitorInfoRegisterd)
                         {
-                            ah(this, new EventArgs());
+                            _evGetPicturePosition(this, new EventArgs());
                             return 0;
                         }
                         return userEvAPI.GetPicturePosition();

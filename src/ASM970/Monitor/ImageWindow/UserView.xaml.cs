@@ -818,7 +818,7 @@ namespace ASM970.monitor.ImageWindow
                 }
                 if (DeviceType == DeviceType_ASR500 && this.viewNum == 0)
                 {
-                    this.al?.Invoke(this, new EventArgs());
+                    this._evMute?.Invoke(this, new EventArgs());
                 }
             }
         }
