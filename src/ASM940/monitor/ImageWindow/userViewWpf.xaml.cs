@@ -261,7 +261,6 @@ namespace ASM970.monitor.ImageWindow
             int iRet = -1;
             uint camid = 0;
             string regCameraID = "";
-            string tmpTime = timedate;
 
             DateTime startTime;
             if (DeviceType == DeviceType_ASR500)
@@ -287,7 +286,7 @@ namespace ASM970.monitor.ImageWindow
                 if (windowsFormsHost1.Child != null)
                 {
                     // 12.0からPSAPIにタイムゾーン対応が入った関係で、現在時刻のPLAYなどで数時間未来の映像が映ることを防ぐ対応
-                    string localTimedate = tmpTime;
+                    string localTimedate = timedate;
                     if (DeviceType == 0 && !string.IsNullOrEmpty(localTimedate))
                     {
                         try

@@ -1426,14 +1426,12 @@ namespace ASM970.monitor.ImageWindow
             }
             set
             {
-                Action ac = null;
                 if (this.Dispatcher.CheckAccess())
                 {
                     this.UsrViewTitle.ErrorMark_Visible = value;
                     return;
                 }
-                if (ac == null)
-                    ac = delegate () { this.UsrViewTitle.ErrorMark_Visible = value; };
+                Action ac = delegate () { this.UsrViewTitle.ErrorMark_Visible = value; };
                 this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Render, ac);
             }
         }
@@ -1446,14 +1444,12 @@ namespace ASM970.monitor.ImageWindow
             }
             set
             {
-                Action ac = null;
                 if (this.UsrViewTitle.Dispatcher.CheckAccess())
                 {
                     this.UsrViewTitle.AudioRcvMark_Visible = value;
                     return;
                 }
-                if (ac == null)
-                    ac = delegate () { this.UsrViewTitle.AudioRcvMark_Visible = value; };
+                Action ac = delegate () { this.UsrViewTitle.AudioRcvMark_Visible = value; };
                 this.UsrViewTitle.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Render, ac);
             }
         }

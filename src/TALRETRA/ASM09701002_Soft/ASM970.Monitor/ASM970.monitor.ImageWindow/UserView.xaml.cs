@@ -240,7 +240,6 @@ namespace ASM970.monitor.ImageWindow
         /// <param name="Enabled">ON/OFF</param>
         public void playTimerEnabled(bool Enabled)
         {
-            Action act = null;
             if (this.Dispatcher.CheckAccess())
             {
                 if (Enabled)
@@ -257,7 +256,7 @@ namespace ASM970.monitor.ImageWindow
             }
             else
             {
-                if (act == null) act = () =>
+                Action act = () =>
                 {
                     if (Enabled)
                     {
@@ -284,7 +283,6 @@ namespace ASM970.monitor.ImageWindow
         /// <param name="step">切り替え定数がコマ送りの場合、1:次方向 0:前方向</param>
         public void setPlayIconState(int state, int step)
         {
-            Action act = null;
             if (this.UsrViewTitle.Dispatcher.CheckAccess())
             {
                 if (state != (int)PlayIconState.START && state != (int)PlayIconState.STOP && state == this.UsrViewTitle.PlayStatus)
@@ -296,7 +294,7 @@ namespace ASM970.monitor.ImageWindow
             }
             else
             {
-                if (act == null) act = () =>
+                Action act = () =>
                     {
                         if (state != (int)PlayIconState.START && state != (int)PlayIconState.STOP && state == this.UsrViewTitle.PlayStatus)
                         {
@@ -355,14 +353,13 @@ namespace ASM970.monitor.ImageWindow
                + " setSyncMarkVisible"
                + " Visible[" + Visible + "]", LogLevel.DEBUG);
 
-            Action act = null;
             if (UsrViewTitle.Dispatcher.CheckAccess())
             {
                 UsrViewTitle.Sync_Mark_Visible = Visible;
             }
             else
             {
-                if (act == null) act = () =>
+                Action act = () =>
                 {
                     UsrViewTitle.Sync_Mark_Visible = Visible;
                 };
@@ -667,7 +664,6 @@ namespace ASM970.monitor.ImageWindow
                 // 顔選択枠ウィンドウを削除する
                 if (_faceDetectWindow != null)
                 {
-                    Action act = null;
                     if (this._faceDetectWindow.Dispatcher.CheckAccess())
                     {
                         _faceDetectWindow.Closed -= _faceDetectWindow_Closed;
@@ -676,7 +672,7 @@ namespace ASM970.monitor.ImageWindow
                     }
                     else
                     {
-                        if (act == null) act = () =>
+                        Action act = () =>
                         {
                             _faceDetectWindow.Closed -= _faceDetectWindow_Closed;
                             _faceDetectWindow.Close();
