@@ -26,7 +26,6 @@ using CallBackUserViewDblClicked = System.EventHandler<ASM970.Lib.ipropsapi.OnMo
 using CallBAckUserViewDragZoom = System.EventHandler<ASM970.Lib.RemoteTransObject.ClsDragZoom>;
 using CallBackUserViewImageRefresh = System.EventHandler<ASM970.Lib.ipropsapi.NONEArgs>;
 using System.Windows.Forms;
-using System.ComponentModel;
 using Timer = System.Windows.Threading.DispatcherTimer;
 using System.Windows.Forms.Integration;
 using System.Collections.ObjectModel;
