@@ -223,7 +223,7 @@ namespace ASM970.monitor.ImageWindow
             {
                 if (windowsFormsHost1.Child != null)
                 {
-                    int defaultZoom = MIN_TIMER_INTERVAL;
+                    int defaultZoom = 10;
                     for (int index = 1; index <= 4; index++)
                     {
                         ((UserPsapi)windowsFormsHost1.Child).GetFCropZoom(index);
@@ -298,8 +298,8 @@ namespace ASM970.monitor.ImageWindow
 
                     if (0 < zoomValue)
                     {
-                        cwNow = (cw * MIN_TIMER_INTERVAL) / zoomValue;
-                        chNow = (ch * MIN_TIMER_INTERVAL) / zoomValue;
+                        cwNow = (cw * 10) / zoomValue;
+                        chNow = (ch * 10) / zoomValue;
                     }
 
                     System.Windows.Point movePoint = PointConvertOnImageRatio(posPoint, areaMaxW, areaMaxH, cwNow, chNow);
@@ -393,8 +393,8 @@ namespace ASM970.monitor.ImageWindow
             Trace.WriteLine("GetFCropZoom(" + cropID.ToString() + ") : " + ret.ToString());
             int zoomValue = ((UserPsapi)windowsFormsHost1.Child).FCropZoomValue;
 
-            int areaCW = (cropSizeCropW * MIN_TIMER_INTERVAL) / zoomValue;
-            int areaCH = (cropSizeCropH * MIN_TIMER_INTERVAL) / zoomValue;
+            int areaCW = (cropSizeCropW * 10) / zoomValue;
+            int areaCH = (cropSizeCropH * 10) / zoomValue;
 
             int moveRational = 16;
             ClsRegAccess client = new ClsRegAccess();
@@ -745,15 +745,15 @@ namespace ASM970.monitor.ImageWindow
             int chNow = ch;
             if (0 < zoomValue)
             {
-                cwNow = (cw * MIN_TIMER_INTERVAL) / zoomValue;
-                chNow = (ch * MIN_TIMER_INTERVAL) / zoomValue;
+                cwNow = (cw * 10) / zoomValue;
+                chNow = (ch * 10) / zoomValue;
             }
 
             System.Windows.Point movePoint = PointConvertOnImageRatio(new System.Windows.Point(posX, posY), tmpAreaW, tmpAreaH, cwNow, chNow);
 
             FCropPosMoveAtPanTilt((int)movePoint.X, (int)movePoint.Y * -1, cropId, (int)this.InstallationMethod);
 
-            int newZoom = MIN_TIMER_INTERVAL;
+            int newZoom = 10;
             int diffX = Math.Abs(DragZoomData.StartPosition.PosX - DragZoomData.EndPosition.PosX);
             int diffY = Math.Abs(DragZoomData.StartPosition.PosY - DragZoomData.EndPosition.PosY);
             if (diffX < 1) diffX = 1;
@@ -763,31 +763,31 @@ namespace ASM970.monitor.ImageWindow
             {
                 if ((diffX / 4) < (diffY / 3))
                 {
-                    newZoom = (tmpAreaH * MIN_TIMER_INTERVAL) / diffY;
+                    newZoom = (tmpAreaH * 10) / diffY;
                 }
                 else
                 {
-                    newZoom = (tmpAreaW * MIN_TIMER_INTERVAL) / diffX;
+                    newZoom = (tmpAreaW * 10) / diffX;
                 }
             }
             else
             {
                 if ((diffX / 16) < (diffY / 9))
                 {
-                    newZoom = (tmpAreaH * MIN_TIMER_INTERVAL) / diffY;
+                    newZoom = (tmpAreaH * 10) / diffY;
                 }
                 else
                 {
-                    newZoom = (tmpAreaW * MIN_TIMER_INTERVAL) / diffX;
+                    newZoom = (tmpAreaW * 10) / diffX;
                 }
             }
 
-            int fCropZoom = zoomValue + (newZoom - MIN_TIMER_INTERVAL);
+            int fCropZoom = zoomValue + (newZoom - 10);
             Trace.WriteLine("ASM970.monitor.ImageWindow.UserView.FCropDragZoom \u3000zoom : " + fCropZoom.ToString());
 
-            if (fCropZoom < MIN_TIMER_INTERVAL)
+            if (fCropZoom < 10)
             {
-                fCropZoom = MIN_TIMER_INTERVAL;
+                fCropZoom = 10;
             }
             else if (80 < fCropZoom)
             {

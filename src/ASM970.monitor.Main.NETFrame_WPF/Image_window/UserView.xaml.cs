@@ -608,7 +608,7 @@ namespace ASM970.monitor.ImageWindow
                         int ret = -1;
                         string strHost = "";
 
-                        if (false == libResolveHost.ResolveHostName(IPAddr, 5000, ref strHost))
+                        if (false == libResolveHost.ResolveHostName(IPAddr, TIMER_RESOLVEHOST_VAL, ref strHost))
                         {
                             lOutLog.OutputLog("[CALL][usrViewWpf]viewNum:" + this.viewNum + " OpenAny ResolveHostName: Error ret[" + ret.ToString() + "]", LogLevel.DEBUG);
                             ((UserPsapi)windowsFormsHost1.Child).IPAddr = "0.0.0.0";
@@ -762,9 +762,9 @@ namespace ASM970.monitor.ImageWindow
             if (null != privacyMask)
             {
                 mAspectRate = privacyMask.AspectRate;
-                if (this.DigitalZoom != MIN_TIMER_INTERVAL)
+                if (this.DigitalZoom != 10)
                 {
-                    this.DigitalZoom = MIN_TIMER_INTERVAL;
+                    this.DigitalZoom = 10;
                 }
                 foreach (MaskingData lData in privacyMask.MaskingDataList)
                 {

@@ -126,7 +126,7 @@ namespace ASM970.monitor.ImageWindow
                         //add start 2021.09.29 Unicast/Multiでは、IPAddressでのPlayLiveをケアする
                         hostName = "";
                         //IPアドレスの再状取得
-                        if (!libResolveHost.ResolveHostName(IPAddr, 5000, ref hostName))
+                        if (!libResolveHost.ResolveHostName(IPAddr, TIMER_RESOLVEHOST_VAL, ref hostName))
                         {
                             lOutLog.OutputLog("[CALL][usrViewWpf]viewNum:" + viewNum + " PlayLive ResolveHostName Error ret[" + iRet + "]", LogLevel.TRACE);
                             ((UserPsapi)windowsFormsHost1.Child).IPAddr = "0.0.0.0";

@@ -528,28 +528,28 @@ namespace ASM970.monitor.ImageWindow
         /// </summary>
         public void FaceDetectInitialize(bool isFaceReg)
         {
-            _faceSelectFrameNumber = 8;
-            if (_faceSelectFrameNumber < 1 || _faceSelectFrameNumber > MAX_SELECT_FRAME_NUMBER)
+            _faceSelectFrameNumber = DEFAULT_SELECT_FRAME_NUMBER;
+            if (_faceSelectFrameNumber < MIN_SELECT_FRAME_NUMBER || _faceSelectFrameNumber > MAX_SELECT_FRAME_NUMBER)
             {
-                _faceSelectFrameNumber = 8;
+                _faceSelectFrameNumber = DEFAULT_SELECT_FRAME_NUMBER;
             }
 
-            _faceTrackInterval = 200;
-            if (_faceTrackInterval < 200 || _faceTrackInterval > 1000)
+            _faceTrackInterval = DEFAULT_FACE_TRACK_INTERVAL;
+            if (_faceTrackInterval < MIN_FACE_TRACK_INTERVAL || _faceTrackInterval > MAX_FACE_TRACK_INTERVAL)
             {
-                _faceTrackInterval = 200;
+                _faceTrackInterval = DEFAULT_FACE_TRACK_INTERVAL;
             }
 
-            _faceTrackDuration = 5000;
-            if (_faceTrackDuration < 1000)
+            _faceTrackDuration = DEFAULT_FACE_TRACK_DURATION;
+            if (_faceTrackDuration < MIN_FACE_TRACK_DURATION)
             {
-                _faceTrackDuration = 5000;
+                _faceTrackDuration = DEFAULT_FACE_TRACK_DURATION;
             }
 
-            _faceImageThreshold = 0;
-            if (_faceImageThreshold < 0)
+            _faceImageThreshold = DEFAULT_FACE_IMAGE_THRESHOLD;
+            if (_faceImageThreshold < MIN_FACE_IMAGE_THRESHOLD)
             {
-                _faceImageThreshold = 0;
+                _faceImageThreshold = DEFAULT_FACE_IMAGE_THRESHOLD;
             }
 
             _colDetectResult = new Collection<DetectResultAsm>();
@@ -702,7 +702,7 @@ namespace ASM970.monitor.ImageWindow
         public bool FaceDetect()
         {
 
-            if (DigitalZoom == MIN_TIMER_INTERVAL && ErrorMarkVisible != Visibility.Visible && getPlayIconState == (int)PlayIconState.PAUSE)
+            if (DigitalZoom == 10 && ErrorMarkVisible != Visibility.Visible && getPlayIconState == (int)PlayIconState.PAUSE)
             {
 
                 //---MultiCameraTrackingをコール---

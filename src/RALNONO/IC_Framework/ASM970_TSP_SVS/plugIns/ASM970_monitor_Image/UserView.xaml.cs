@@ -454,12 +454,12 @@ namespace ASM970.monitor.ImageWindow
                 }
 
                 Boolean CheckDragStat = false;
-                if ((DigitalZoom == MIN_TIMER_INTERVAL) && ((byte)ErrorMarkVisible != 0) && (getPlayIconState == (int)BackgroundImageExists.Normal) && IproForDragzoom.Contains(Model))
+                if ((DigitalZoom == 10) && ((byte)ErrorMarkVisible != 0) && (getPlayIconState == (int)BackgroundImageExists.Normal) && IproForDragzoom.Contains(Model))
                 {
                     //Digital zoom取り込み制御検討 20130330
                     CheckDragStat = true;
                 }
-                else if ((DigitalZoom == MIN_TIMER_INTERVAL) && ((byte)ErrorMarkVisible != 0) && IsFisheyeMode() && GetFCropStyle() != 0)
+                else if ((DigitalZoom == 10) && ((byte)ErrorMarkVisible != 0) && IsFisheyeMode() && GetFCropStyle() != 0)
                 {
                     CheckDragStat = true;
                 }
@@ -654,7 +654,7 @@ namespace ASM970.monitor.ImageWindow
             //log
             lOutLog.OutputLog("[EVENT][UserView]viewNum:" + viewNum.ToString(CultureInfo.InvariantCulture) + " UserView_MouseWheel Button[" + e.button.ToString(CultureInfo.InvariantCulture) + "] Shift[" + e.shift.ToString(CultureInfo.InvariantCulture) + "] wheel[" + e.wheel.ToString(CultureInfo.InvariantCulture) + "] x[" + e.x.ToString(CultureInfo.InvariantCulture) + "] y[" + e.y.ToString(CultureInfo.InvariantCulture) + "]", LogLevel.LOG_LEVEL_DEBUG);
 
-            if (DigitalZoom == MIN_TIMER_INTERVAL)
+            if (DigitalZoom == 10)
             {
                 System.Windows.Point point = new System.Windows.Point();
                 point.X = e.x;
@@ -860,7 +860,7 @@ namespace ASM970.monitor.ImageWindow
                         if (statuscodeNumber == -1003)
                         {
                             nTextInfoRetryCount++;
-                            if (nTextInfoRetryCount <= MIN_TIMER_INTERVAL)
+                            if (nTextInfoRetryCount <= 10)
                             {
                                 myTimer.Start();
                                 return;
@@ -897,7 +897,7 @@ namespace ASM970.monitor.ImageWindow
                         if (statuscodeNumber == -1003)
                         {
                             nScreenIDRetryCount++;
-                            if (nScreenIDRetryCount <= MIN_TIMER_INTERVAL)
+                            if (nScreenIDRetryCount <= 10)
                             {
                                 myTimer.Start();
                                 return;
@@ -934,7 +934,7 @@ namespace ASM970.monitor.ImageWindow
                         if (statuscodeNumber == -1003)
                         {
                             nCameraTitleRetryCount++;
-                            if (nCameraTitleRetryCount <= MIN_TIMER_INTERVAL)
+                            if (nCameraTitleRetryCount <= 10)
                             {
                                 myTimer.Start();
                                 return;
@@ -978,7 +978,7 @@ namespace ASM970.monitor.ImageWindow
                             if (statuscodeNumber == -1003)
                             {
                                 nMaskHiddenRetryCount++;
-                                if (nMaskHiddenRetryCount <= MIN_TIMER_INTERVAL)
+                                if (nMaskHiddenRetryCount <= 10)
                                 {
                                     myTimer.Tag = MaskNo;
                                     myTimer.Start();

@@ -248,7 +248,7 @@ namespace ASM970.monitor.ImageWindow
                         }
                         else
                         {
-                            Int32 result = BoxOperation(1, 0, 0, 0, 0, 0, 0, 0);
+                            Int32 result = BoxOperation(1, (int)BOXOPERATION_BOXTYPE.HIDDEN, 0, 0, 0, 0, 0, 0);
                             if (result == 0)
                             {
                                 Box1IsVisible = false;
@@ -431,7 +431,7 @@ namespace ASM970.monitor.ImageWindow
                     ASR500Visible(true);
                     String IPAddress = "";
 
-                    if (!libResolveHost.ResolveHostName(this.IPAddr, 5000, ref IPAddress))
+                    if (!libResolveHost.ResolveHostName(this.IPAddr, TIMER_RESOLVEHOST_VAL, ref IPAddress))
                     {
                         lOutLog.OutputLog("ASR500: usrViewWpf viewNum:" + this.viewNum + ",Open ResolveHostName: Error:" + ret.ToString(), LogLevel.INFORM);
                         userEvAPI.IPAddr = "0.0.0.0";
@@ -460,7 +460,7 @@ namespace ASM970.monitor.ImageWindow
 
                     String IPAddress = "";
 
-                    if (!libResolveHost.ResolveHostName(this.IPAddr, 5000, ref IPAddress))
+                    if (!libResolveHost.ResolveHostName(this.IPAddr, TIMER_RESOLVEHOST_VAL, ref IPAddress))
                     {
                         lOutLog.OutputLog("[CALL][usrViewWpf]viewNum:" + this.viewNum + " Open ResolveHostName: Error ret[" + ret.ToString() + "]", LogLevel.INFORM);
                         ((myPsapi)windowsFormsHost1.Child).IPAddr = "0.0.0.0";
@@ -497,7 +497,7 @@ namespace ASM970.monitor.ImageWindow
                 {
                     String IPAddress = "";
 
-                    if (!libResolveHost.ResolveHostName(this.IPAddr, 5000, ref IPAddress))
+                    if (!libResolveHost.ResolveHostName(this.IPAddr, TIMER_RESOLVEHOST_VAL, ref IPAddress))
                     {
                         lOutLog.OutputLog("[CALL][usrViewWpf]viewNum:" + this.viewNum + " Connect ResolveHostName: Error ret[" + ret.ToString() + "]", LogLevel.INFORM);
                         userEvAPI.IPAddr = "0.0.0.0";
@@ -531,7 +531,7 @@ namespace ASM970.monitor.ImageWindow
                 {
                     String IPAddress = "";
 
-                    if (!libResolveHost.ResolveHostName(this.IPAddr, 5000, ref IPAddress))
+                    if (!libResolveHost.ResolveHostName(this.IPAddr, TIMER_RESOLVEHOST_VAL, ref IPAddress))
                     {
                         lOutLog.OutputLog("[CALL][usrViewWpf]viewNum:" + this.viewNum + " Connect ResolveHostName: Error ret[" + ret.ToString() + "]", LogLevel.INFORM);
                         ((myPsapi)windowsFormsHost1.Child).IPAddr = "0.0.0.0";
