@@ -454,7 +454,7 @@ namespace ASM970.monitor.ImageWindow
                                     0, 1);
 
                 #region fCropComputationMethod
-                if (movingType == 0)
+                if (movingType == (int)InstallationMethodType.Ceiling)
                 {
                     if (computationMethod == 1)
                     {
@@ -488,7 +488,7 @@ namespace ASM970.monitor.ImageWindow
                         posY = (posImageH / 2) + System.Convert.ToInt32(roteY);
                     }
                 }
-                else if (movingType == 2)
+                else if (movingType == (int)InstallationMethodType.UpsideDown)
                 {
                     if (computationMethod == 1)
                     {
@@ -610,18 +610,18 @@ namespace ASM970.monitor.ImageWindow
 
             if (areaW > areaH)
             {
-                radiusDirectionW = (double)areaW;
+                radiusDirectionW = areaW;
             }
             else
             {
-                radiusDirectionW = (double)areaH;
+                radiusDirectionW = areaH;
             }
 
             radiusDirectionH = radiusDirectionW * 3 / 4;
 
-            double radiusMeter = (double)radiusDirectionH / 2;
-            double centerPointRadiusMeterX = (double)radiusDirectionW / 2;
-            double centerPointRadiusMeterY = (double)radiusDirectionH / 2;
+            double radiusMeter = radiusDirectionH / 2;
+            double centerPointRadiusMeterX = radiusDirectionW / 2;
+            double centerPointRadiusMeterY = radiusDirectionH / 2;
 
             double centerPointDistanceX = pos.X - centerPointRadiusMeterX;
             double centerPointDistanceY = pos.Y - centerPointRadiusMeterY;
@@ -682,7 +682,7 @@ namespace ASM970.monitor.ImageWindow
                 imageResolutionHeight = getImageHeight;
             }
             
-            if (((int)imageResolutionWidth/16) == ((int)imageResolutionHeight/9))
+            if ((imageResolutionWidth/16) == (imageResolutionHeight/9))
             {
                 height = StdResYWide;
             }
