@@ -20,26 +20,10 @@ using System.Windows.Threading;
 using ASM970.Lib.ResolveHost;
 using ASM970.Lib.RemoteTransObject;
 using Microsoft.Win32;
-using System.Drawing;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Input;
-using System.Windows.Interop;
-using System.Windows.Media;
 using System.Windows.Media.Effects;
-using System.Collections.ObjectModel;
-using ASM970.monitor.ImageWindow.Properties;
-using ASM970.monitor.WriteLog;
-using Microsoft.Win32;
-using ASM970.Lib.ResolveHost;
-using ASM970.Lib.Common;
-using ASM970.Lib.ipropsapi;
-using ASM970.Lib.XML;
 using System.Linq;
-using System.Diagnostics;
 using ASM970.Lib.EvApi;
 using System.Security.Cryptography;
-using ASM970.Lib.RemoteTransObject;
 using System.Windows.Forms;
 using Label = System.Windows.Controls.Label;
 using Panel = System.Windows.Controls.Panel;
@@ -92,7 +76,6 @@ namespace ASM970.monitor.ImageWindow
                 this._stopWatch.Reset();
                 if (this._faceDetectWindow != null)
                 {
-                    System.Action action = null;
                     if (this._faceDetectWindow.Dispatcher.CheckAccess())
                     {
                         this._faceDetectWindow.Close();
@@ -100,16 +83,12 @@ namespace ASM970.monitor.ImageWindow
                     }
                     else
                     {
-                        if (action == null)
+                        System.Action action = delegate
                         {
-                            action = delegate
-                            {
-                                this._faceDetectWindow.Close();
-                                this._faceDetectWindow = null;
-                            };
-                        }
+                            this._faceDetectWindow.Close();
+                            this._faceDetectWindow = null;
+                        };
                         this._faceDetectWindow.Dispatcher.Invoke(DispatcherPriority.Render, action);
-                        action = null;
                     }
                 }
                 for (int i = 0; i < this._colDetectResult.Count; i++)
@@ -249,7 +228,6 @@ namespace ASM970.monitor.ImageWindow
 
             if (this._faceDetectWindow != null)
             {
-                System.Action action = null;
                 if (this._faceDetectWindow.Dispatcher.CheckAccess())
                 {
                     this._faceDetectWindow.Closed -= new EventHandler(this._faceDetectWindow_Closed);
@@ -258,17 +236,13 @@ namespace ASM970.monitor.ImageWindow
                 }
                 else
                 {
-                    if (action == null)
+                    System.Action action = delegate
                     {
-                        action = delegate
-                        {
-                            this._faceDetectWindow.Closed -= new EventHandler(this._faceDetectWindow_Closed);
-                            this._faceDetectWindow.Close();
-                            this._faceDetectWindow = null;
-                        };
-                    }
+                        this._faceDetectWindow.Closed -= new EventHandler(this._faceDetectWindow_Closed);
+                        this._faceDetectWindow.Close();
+                        this._faceDetectWindow = null;
+                    };
                     this._faceDetectWindow.Dispatcher.Invoke(DispatcherPriority.Render, action);
-                    action = null;
                 }
                 this._faceDetectWindow = null;
             }
