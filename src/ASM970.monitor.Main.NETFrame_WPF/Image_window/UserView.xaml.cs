@@ -453,7 +453,7 @@ namespace ASM970.monitor.ImageWindow
                                 DateTime dtTimeZoneMinus;
                                 if (DateTime.TryParse(strTimezoneMinus, out dtTimeZoneMinus))
                                 {
-                                    iTimeOffsetMinutes = (int)((dtTimeZoneMinus.Hour * 60) + dtTimeZoneMinus.Minute) * (-1);
+                                    iTimeOffsetMinutes = ((dtTimeZoneMinus.Hour * 60) + dtTimeZoneMinus.Minute) * (-1);
                                 }
                             }
                         }
@@ -553,7 +553,7 @@ namespace ASM970.monitor.ImageWindow
                                 DateTime dtTimeZoneMinus;
                                 if (DateTime.TryParse(strTimezoneMinus, out dtTimeZoneMinus))
                                 {
-                                    iTimeOffsetMinutes = (int)((dtTimeZoneMinus.Hour * 60) + dtTimeZoneMinus.Minute) * (-1);
+                                    iTimeOffsetMinutes = ((dtTimeZoneMinus.Hour * 60) + dtTimeZoneMinus.Minute) * (-1);
                                 }
                             }
                         }
@@ -844,7 +844,7 @@ namespace ASM970.monitor.ImageWindow
             }
 
             double fWidth = Width;
-            double fHeight = (double)(OriginalResolution.PosY * fWidth / OriginalResolution.PosX);
+            double fHeight = OriginalResolution.PosY * fWidth / OriginalResolution.PosX;
 
             int MaskTopX;
             int MaskTopY;
@@ -878,7 +878,7 @@ namespace ASM970.monitor.ImageWindow
             else
             {//ۏiXJ
                 ActualResolution.PosY = (int)Height;
-                ActualResolution.PosX = (int)(OriginalResolution.PosX * (double)(Height / OriginalResolution.PosY));
+                ActualResolution.PosX = (int)(OriginalResolution.PosX * (Height / OriginalResolution.PosY));
                 value = ((int)Width - ActualResolution.PosX) / 2;
 
                 MaskTopX = this.getMaskPosition(MaskTop.PosX, OriginalResolution.PosX, ActualResolution.PosX) + value;
