@@ -737,7 +737,7 @@ namespace ASM970.monitor.ImageWindow
                         if (SelectAreaFrameDispUpdateTimer == null)
                         {
                             SelectAreaFrameDispUpdateTimer = new DispatcherTimer(DispatcherPriority.Normal, this.Dispatcher);
-                            SelectAreaFrameDispUpdateTimer.Interval = TimeSpan.FromMilliseconds(1000);
+                            SelectAreaFrameDispUpdateTimer.Interval = TimeSpan.FromMilliseconds(RETRYTIMER_INTERVAL);
                             SelectAreaFrameDispUpdateTimer.Tick += new EventHandler(this.SelectAreaFrameDispUpdateTimer_Tick);
                         }
                         SelectAreaFrameDispUpdateTimer.Start();

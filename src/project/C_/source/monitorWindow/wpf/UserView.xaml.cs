@@ -74,7 +74,7 @@ namespace ASM970.monitor.ImageWindow
                 m_MultiCastAutoStart = new ASM970.Lib.RemoteTransObject.clsMultiCastAutoStart();
 
                 playtimer = new DispatcherTimer();
-                playtimer.Interval = TimeSpan.FromMilliseconds(1000);
+                playtimer.Interval = TimeSpan.FromMilliseconds(TIMER_INTERVAL);
                 playtimer.Tick += new System.EventHandler(playtimer_Tick);
 
                 playConfirmTimer = new DispatcherTimer();
