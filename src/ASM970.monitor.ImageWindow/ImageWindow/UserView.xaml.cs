@@ -617,7 +617,7 @@ namespace ASM970.monitor.ImageWindow
             {   // Panels/Windows外から呼ばれた
                 ret = BoxOperation(
                     graphicsWindow_show		// 1: GraphicsWindow表示
-                    , 0						// 2：初期化（全フレーム削除）
+                    , graphicsWindow_hide						// 2：初期化（全フレーム削除）
                     , 0                     // 3：フレーム間隔(色指定）
                     , 0						// 4：線幅
                     , 0						// 5：左上ｘ座標
@@ -715,7 +715,7 @@ namespace ASM970.monitor.ImageWindow
                 {
                     ret = BoxOperation(
                         graphicsWindow_show		// 1: GraphicsWindow表示
-                        , 0						// 2：初期化（全フレーム削除）
+                        , graphicsWindow_hide						// 2：初期化（全フレーム削除）
                         , 0                     // 3：フレーム間隔(色指定）
                         , 0						// 4：線幅
                         , 0						// 5：左上ｘ座標

@@ -42,8 +42,7 @@ namespace ASM970.monitor.ImageWindow
                     //マルチキャスト＆モデル対応情報からProperty情報を取得
                     if (m_MultiCastAutoStart.MultiCastAS > 0)   //StreamNumがマルチキャストONのstreamに含まれる場合のみ処理を行う
                     {
-                        int i = StreamNumber;   //StreamNumber(1から始まる配信番号)ごとの処理に分ける
-                        switch (i)
+                        switch (StreamNumber)   //StreamNumber(1から始まる配信番号)ごとの処理に分ける
                         {
                             case 1:
                             case 2:
@@ -901,7 +900,7 @@ namespace ASM970.monitor.ImageWindow
                     else
                     {
                         pos.PosY = (int)ucH;
-                        pos.PosX = (int)(imgW * (double)(ucH / imgH));      // 画像の横幅
+                        pos.PosX = (int)(imgW * (ucH / imgH));      // 画像の横幅
                         vw = ((int)ucW - pos.PosX) / 2;            // 描画領域の横幅から表示画像幅を引きそれを反分した値(表示領域内で左右の余白)
 
                         xy1[0] = getMaskPosition(x1, imgW, pos.PosX);         // x座標

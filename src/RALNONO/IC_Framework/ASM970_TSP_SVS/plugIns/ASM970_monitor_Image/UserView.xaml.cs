@@ -454,12 +454,12 @@ namespace ASM970.monitor.ImageWindow
                 }
 
                 Boolean CheckDragStat = false;
-                if ((DigitalZoom == 10) && ((byte)ErrorMarkVisible != 0) && (getPlayIconState == (int)BackgroundImageExists.Normal) && IproForDragzoom.Contains(Model))
+                if ((DigitalZoom == 10) && (ErrorMarkVisible != Visibility.Visible) && (getPlayIconState == (int)BackgroundImageExists.Normal) && IproForDragzoom.Contains(Model))
                 {
                     //Digital zoom取り込み制御検討 20130330
                     CheckDragStat = true;
                 }
-                else if ((DigitalZoom == 10) && ((byte)ErrorMarkVisible != 0) && IsFisheyeMode() && GetFCropStyle() != 0)
+                else if ((DigitalZoom == 10) && (ErrorMarkVisible != Visibility.Visible) && IsFisheyeMode() && GetFCropStyle() != 0)
                 {
                     CheckDragStat = true;
                 }
@@ -595,7 +595,7 @@ namespace ASM970.monitor.ImageWindow
                     int _ret = -1;
                     if ((lineLenX >= 5) && (lineLenY >= 5) && (lineStartX >= PicPosTobX) && (lineEndX <= (PicPosBtmX)) && (lineStartY >= PicPosTopY) && (lineEndY <= (PicPosBtmY)))
                     {
-                        _ret = BoxOperation(1, 1, 0x00FFFFFF, 3, lineStartX, lineStartY, lineEndX, lineEndY);
+                        _ret = BoxOperation(1, (int)BOXOPERATION_BOXTYPE.ASM_REC, 0x00FFFFFF, 3, lineStartX, lineStartY, lineEndX, lineEndY);
                         if (_ret == 0)
                         {
                             Box1IsVisible = true;
@@ -731,7 +731,7 @@ namespace ASM970.monitor.ImageWindow
             BackgroundWorker worker = sender as BackgroundWorker;
             if (worker != null && worker.Equals(bgw))
             {
-                System.Threading.Thread.Sleep(DeviceType_ASR500);
+                System.Threading.Thread.Sleep(500);
             }
         }
         #endregion
@@ -967,7 +967,7 @@ namespace ASM970.monitor.ImageWindow
 
                     if (MaskVisible[MaskNo])
                     {
-                        int ret = BoxOperation(MaskNo, 0, 0, 0, 0, 0, 0, 0);
+                        int ret = BoxOperation(MaskNo, (int)BOXOPERATION_BOXTYPE.HIDDEN, 0, 0, 0, 0, 0, 0);
                         if (ret == 0)
                         {
                             MaskVisible[MaskNo] = false;
