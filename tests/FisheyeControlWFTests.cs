@@ -5,6 +5,7 @@ using System.Threading;
 using System.Windows.Forms;
 using ASM970.Lib.ipropsapi;
 using ASM970.monitor.ImageWindow;
+using Microsoft.Win32;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -52,6 +53,34 @@ namespace ASM970.monitor.ImageWindow.Tests
             form.Close();
             Assert.True(closed);
             Assert.Equal(-1, camera.UID);
+        }
+
+        [Fact]
+        public void TimedImageUpdatesRunOnTheFormsThread()
+        {
+            const string key = @"SOFTWARE\Lorvolin\ASM970\Monitor\FisheyeControl";
+            using (RegistryKey regKey = Registry.LocalMachine.CreateSubKey(key))
+            {
+                regKey.SetValue("DisplayInterval", 1000, RegistryValueKind.DWord);
+            }
+            try
+            {
+                FisheyeControlWF form = new FisheyeControlWF();
+                form.setPSAPI(Settings("localhost"));
+                form.Show();
+                UserPsapi camera = (UserPsapi)form.Controls["userPSAPI"];
+                int ui = Thread.CurrentThread.ManagedThreadId, updates = 0, offThread = 0;
+                camera.OnImageRefresh += (s, e) => { updates++; offThread += Thread.CurrentThread.ManagedThreadId == ui ? 0 : 1; };
+
+                Assert.True(Pump(() => updates >= 2, 3500));
+                form.Close();
+                Pump(() => false, 1200);
+                Assert.Equal(0, offThread);
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(key);
+            }
         }
 
         [Fact]

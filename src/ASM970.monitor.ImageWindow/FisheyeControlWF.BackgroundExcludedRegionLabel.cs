@@ -16,14 +16,15 @@ namespace ASM970.monitor.ImageWindow
     class BackgroundExcludedRegionLabel : Label
     {
         /// <summary>
-        /// デストラクタ
+        /// 破棄
         /// </summary>
-        ~BackgroundExcludedRegionLabel()
+        protected override void Dispose(bool disposing)
         {
-            if (this.Region != null)
+            if (disposing && this.Region != null)
             {
                 this.Region = null;
             }
+            base.Dispose(disposing);
         }
 
         /// <summary>
@@ -43,10 +44,12 @@ namespace ASM970.monitor.ImageWindow
                 using (SolidBrush drawBrush = new SolidBrush(this.ForeColor))
                 {
                     Rectangle drawRect = new Rectangle(this.Padding.Left, this.Padding.Top, this.ClientRectangle.Width - this.Padding.Left - this.Padding.Right, this.ClientRectangle.Height - this.Padding.Top - this.Padding.Bottom);
-                    StringFormat drawFormat = new StringFormat();
-                    drawFormat.Alignment = StringAlignment.Center;
-                    drawFormat.LineAlignment = StringAlignment.Center;
-                    bmpGraphics.DrawString(this.Text, this.Font, drawBrush, drawRect, drawFormat);
+                    using (StringFormat drawFormat = new StringFormat())
+                    {
+                        drawFormat.Alignment = StringAlignment.Center;
+                        drawFormat.LineAlignment = StringAlignment.Center;
+                        bmpGraphics.DrawString(this.Text, this.Font, drawBrush, drawRect, drawFormat);
+                    }
                 }
             }
 

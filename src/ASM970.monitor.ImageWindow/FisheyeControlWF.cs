@@ -92,6 +92,7 @@ namespace ASM970.monitor.ImageWindow
             ImageUpdateTimer.Interval = dispInterval;
             ImageUpdateTimer.Elapsed += new System.Timers.ElapsedEventHandler(ImageUpdateTimer_Elapsed);
             ImageUpdateTimer.AutoReset = false;
+            ImageUpdateTimer.SynchronizingObject = this;    // 画像更新はGUIスレッドで行う
             ImageUpdateTimer.Start();
 
             // Attach drag and drop
@@ -146,6 +147,11 @@ namespace ASM970.monitor.ImageWindow
         /// </summary>
         private void ImageUpdateTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs ea)
         {
+            if (ImageUpdateTimer == null)
+            {
+                // クローズ前に発動した分
+                return;
+            }
             ImageUpdateTimer.Stop();
 
             if (ImageUpdate() != 0)
