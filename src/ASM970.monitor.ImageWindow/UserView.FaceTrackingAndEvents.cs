@@ -144,11 +144,11 @@ namespace ASM970.monitor.ImageWindow
                 
             }
 
-            DetectResultAsm sFaceInfo = new DetectResultAsm();
+            DetectResultAsm sFaceInfo = null;
 	
 	        if(GetSelectedFaceInfo(ref sFaceInfo))
 	        {
-		        for(int ii=DetectedNum;ii<MCT_MAX_DETECT_NUM;ii++)
+		        for(int ii=Math.Min(DetectedNum, _faceSelectFrameNumber);ii<MCT_MAX_DETECT_NUM;ii++)
 		        {
                     detectResult[ii].Dispose();
 		        }
@@ -168,7 +168,7 @@ namespace ASM970.monitor.ImageWindow
 	        }
 	        else
 	        {
-		        for(int ii=DetectedNum;ii<MCT_MAX_DETECT_NUM;ii++)
+		        for(int ii=Math.Min(DetectedNum, _faceSelectFrameNumber);ii<MCT_MAX_DETECT_NUM;ii++)
 		        {
                     detectResult[ii].Dispose();
 		        }

@@ -291,7 +291,7 @@ namespace ASM970.monitor.ImageWindow
             {
                 if (this.windowsFormsHost1.Child != null)
                 {
-                    ((UserPsapi)this.windowsFormsHost1.Child).GetFCropSize();
+                    ret = ((UserPsapi)this.windowsFormsHost1.Child).GetFCropSize();
                     if (
                         ((UserPsapi)this.windowsFormsHost1.Child).FCropSizeCropW != cropWidth
                         || ((UserPsapi)this.windowsFormsHost1.Child).FCropSizeCropH != cropHeight
@@ -326,7 +326,7 @@ namespace ASM970.monitor.ImageWindow
             {
                 if (this.windowsFormsHost1.Child != null)
                 {
-                    ((UserPsapi)this.windowsFormsHost1.Child).GetFCropPos(cropID);
+                    ret = ((UserPsapi)this.windowsFormsHost1.Child).GetFCropPos(cropID);
                     if (((UserPsapi)this.windowsFormsHost1.Child).FCropPosX != xPos
                         || ((UserPsapi)this.windowsFormsHost1.Child).FCropPosY != yPos
                         || ((UserPsapi)this.windowsFormsHost1.Child).FCropPosImageW != imageWidth

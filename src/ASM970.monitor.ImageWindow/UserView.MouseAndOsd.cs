@@ -758,7 +758,7 @@ namespace ASM970.monitor.ImageWindow
 
             this.windowsFormsHost1.Height = e.NewSize.Height - 21 - 4;
             this.windowsFormsHost1.Width = e.NewSize.Width - 8;
-            this.Dummy_Button.Height = e.NewSize.Width - 4 - 4;
+            this.Dummy_Button.Height = e.NewSize.Height - 4 - 4;
             this.Dummy_Button.Width = e.NewSize.Width - 8; //変更Bug.6899 2014.11/08
 
             // 2013.04.23

@@ -775,7 +775,7 @@ namespace ASM970.monitor.ImageWindow
 
                 }
 
-                for (int i = putnum; i < MCT_MAX_DETECT_NUM; i++)
+                for (int i = Math.Min(putnum, _faceSelectFrameNumber); i < MCT_MAX_DETECT_NUM; i++)
                 {
                     detectResult[i].Dispose();
                 }
@@ -946,7 +946,7 @@ namespace ASM970.monitor.ImageWindow
         /// <returns>検出された顔が、ユーザが選択した座標に含まれるか</returns>
         public bool GetSelectedFaceInfo()
         {
-            DetectResultAsm detectResult = new DetectResultAsm();
+            DetectResultAsm detectResult = null;
 
             return GetSelectedFaceInfo(ref detectResult);
         }

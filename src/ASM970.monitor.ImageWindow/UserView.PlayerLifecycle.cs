@@ -136,6 +136,16 @@ namespace ASM970.monitor.ImageWindow
 
                 ClsRegAccess regAccess = new ClsRegAccess();
 
+                //  再試行時は前回の映像を破棄
+                if (windowsFormsHost1.Child != null)
+                {
+                    windowsFormsHost1.Child.Dispose();
+                }
+                if (userEvAPI != null)
+                {
+                    userEvAPI.Dispose();
+                }
+
                 //  メイン配信用の映像
                 windowsFormsHost1.Child = new myPsapi();
 
@@ -352,6 +362,8 @@ namespace ASM970.monitor.ImageWindow
                 playtimer.Stop();
                 playtimer.Tick -= new System.EventHandler(playtimer_Tick);
                 playtimer = null;
+
+                doubleClickTimer.Stop();
 
                 //Bug12356 error from camera ?-2306?-<-
                 if (RetrySetPSAITimer.IsEnabled)
